@@ -1,0 +1,12 @@
+/*
+ * Application class for the sidebar; it adds no members of its own.
+ */
+using System.Windows;
+
+namespace Applications.Sidebar
+{
+    public class App : Application
+    {
+        
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using Microsoft.Win32;
+
+namespace Applications.Sidebar
+{
+    [Serializable]
+    public class GeneralOptions
+    {
+        public Edge edge;
+        public int monitor;
+        public bool unlocked;
+        public double width;
+        public bool topmost;
+        public bool overlapsTB;
+        public bool autostart;
+        public bool dropshadow;
+        public SidebarSizeOptions sizeoptions;
+        public bool flyoutsOnAltTab;
+
+        public GeneralOptions()
+        {
+            edge = Edge.Right;
+            monitor = 1;
+            unlocked = false;
+            width = 180.0;
+            topmost = true;
+            overlapsTB = false;
+            autostart = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Run").GetValue("sidebar.exe", null) != null;
+            dropshadow = true;
+            flyoutsOnAltTab = false;
+            sizeoptions = SidebarSizeOptions.Large;
+        }
+    }
+}
