@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Module_Manager;
 
 namespace Applications.Sidebar
 {

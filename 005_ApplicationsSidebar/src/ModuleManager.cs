@@ -366,7 +366,7 @@ namespace Applications.Sidebar
             {
                 System.Drawing.Region region = new System.Drawing.Region();
                 region.MakeInfinite();
-                Dwm.SetBlurBehindClientArea(src.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurRegion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, region.GetHrgn(System.Drawing.Graphics.FromHwnd(src.Handle)), false);
+                Dwm.SetBlurBehindClientArea(src.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurregion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, region.GetHrgn(System.Drawing.Graphics.FromHwnd(src.Handle)), false);
             }
             if (!AltTab)
             {

@@ -16,5 +16,6 @@ namespace Applications.Sidebar
     public enum SidebarPanelCallbackReason
     {
         TileCrashed,
+        ChildrenChanged,
     }
 }

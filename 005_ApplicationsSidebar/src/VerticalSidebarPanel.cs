@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Input;
-using Macros.DWM;
 using Microsoft.Win32;
 
 namespace Applications.Sidebar
@@ -135,6 +134,7 @@ namespace Applications.Sidebar
    }
 
   animateTileOpen(st);
+            OnCallback(new SidebarPanelCallbackArgs() { Reason = SidebarPanelCallbackReason.ChildrenChanged });
     }
 
  public void animateTileOpen(SidebarTile tile)
@@ -168,6 +168,7 @@ namespace Applications.Sidebar
                     }
                 }
             }
+            OnCallback(new SidebarPanelCallbackArgs() { Reason = SidebarPanelCallbackReason.ChildrenChanged });
         }
 
         public void removeTileFromSidebar(SidebarTile tile)
@@ -193,6 +194,7 @@ namespace Applications.Sidebar
                     }
                 }
             }
+            OnCallback(new SidebarPanelCallbackArgs() { Reason = SidebarPanelCallbackReason.ChildrenChanged });
         }
 
         public SidebarTile[] getSidebarTiles()
