@@ -100,5 +100,21 @@ namespace Applications.Sidebar.Tests
             Assert.IsFalse(read.dropshadow);
             Assert.AreEqual(SidebarSizeOptions.Manual, read.sizeoptions);
         }
+
+        [Test]
+        public void AutostartFollowsTheRunKey()
+        {
+            Assert.IsFalse(SidebarOptions.readOptions().autostart);
+            Registry.CurrentUser.DeleteSubKeyTree("Sidebar", false);
+            Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true).SetValue("sidebar.exe", "\"Sidebar.exe\"");
+            try
+            {
+                Assert.IsTrue(SidebarOptions.readOptions().autostart);
+            }
+            finally
+            {
+                Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true).DeleteValue("sidebar.exe", false);
+            }
+        }
     }
 }

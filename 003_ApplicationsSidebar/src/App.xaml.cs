@@ -5,7 +5,7 @@ using System.Windows;
 
 namespace Applications.Sidebar
 {
-    public class App : Application
+    public partial class App : Application
     {
         
     }

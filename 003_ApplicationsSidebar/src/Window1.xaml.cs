@@ -126,7 +126,7 @@ namespace Applications.Sidebar {
 
         public void SettingsChanged()
         {
-            // Passing isFirstRun false reapplies preset widths, while a User width keeps whatever
+            // Passing isFirstRun false reapplies preset widths, while a Manual width keeps whatever
             // width the window has now.
             this.readAndApplyConfig(true, false);
         }
@@ -149,7 +149,7 @@ namespace Applications.Sidebar {
         private void Setup()
         {
             _ModManager = new ModuleManager(this.SidebarPanel);
-            ModuleManager.loadTilesAndPopulate(TileInfoOps.TileInfoLocation.SidebarLoadedTiles, this._SidebarPanel);
+            ModuleManager.loadTilesAndPopulate(TileInfoOps.TileInfoLocation.LoadTiles, this._SidebarPanel);
         }
 
         private void readAndApplyConfig(bool applywidth, bool isFirstRun)
@@ -162,32 +162,32 @@ namespace Applications.Sidebar {
             
             this.SidebarPanel.ShowFlyoutOnAltTab = gOpt.flyoutsOnAltTab;
 
-            // Presets set fixed widths: Small 180, Compact 150, UltraCompact 130. For User, the
+            // Presets set fixed widths: Large 180, Medium 150, Small 130. For Manual, the
             // saved width is applied only on the first run: a width of 220 saved at close comes
             // back at start, but a later settings change leaves the current width alone.
             if (applywidth)
             {
                 switch (gOpt.sizeoptions)
                 {
-                    case SidebarSizeOptions.Small:
+                    case SidebarSizeOptions.Large:
                         {
                             this.Width = 180;
                             break;
                         }
 
-                    case SidebarSizeOptions.Compact:
+                    case SidebarSizeOptions.Medium:
                         {
                             this.Width = 150;
                             break;
                         }
 
-                    case SidebarSizeOptions.UltraCompact:
+                    case SidebarSizeOptions.Small:
                         {
                             this.Width = 130;
                             break;
                         }
 
-                    case SidebarSizeOptions.User:
+                    case SidebarSizeOptions.Manual:
                         {
                             if (isFirstRun)
                                 this.Width = gOpt.width;
@@ -228,13 +228,13 @@ namespace Applications.Sidebar {
         private void saveTilePositionInfos()
         {
             // Collects every tile the panel reports, in its order, and writes them under
-            // SidebarLoadedTiles, the location Setup loads from at the next start.
+            // LoadTiles, the location Setup loads from at the next start.
             List<TileInfo> currInfo = new List<TileInfo>();
             foreach (SidebarTile x in this.SidebarPanel.getSidebarTiles())
             {
                 currInfo.Add(x.tileInformation);
             }
-            TileInfoOps.saveTileInfoToReg(currInfo.ToArray(), TileInfoOps.TileInfoLocation.SidebarLoadedTiles);
+            TileInfoOps.saveTileInfoToReg(currInfo.ToArray(), TileInfoOps.TileInfoLocation.LoadTiles);
         }
     }
 
@@ -306,7 +306,7 @@ namespace Applications.Sidebar {
             conMenu.Items.Add(sep1);
 
             // get maybe loaded modules.
-            TileInfo[] _modulesToView = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.DiscoveredTiles);
+            TileInfo[] _modulesToView = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.AllTiles);
 
             // populate items
             foreach (TileInfo info in _modulesToView)
@@ -388,11 +388,11 @@ namespace Applications.Sidebar {
         {
             if (operation == TileInfoUpdateOperation.Append)
             {
-                TileInfoOps.appendTileInfoToReg(tileInformation, TileInfoOps.TileInfoLocation.SidebarLoadedTiles);
+                TileInfoOps.appendTileInfoToReg(tileInformation, TileInfoOps.TileInfoLocation.LoadTiles);
             }
             if (operation == TileInfoUpdateOperation.Remove)
             {
-                TileInfoOps.removeTileInfoFromReg(TileInfoOps.TileInfoLocation.SidebarLoadedTiles, tileInformation);
+                TileInfoOps.removeTileInfoFromReg(TileInfoOps.TileInfoLocation.LoadTiles, tileInformation, -1);
             }
         }
 

@@ -1,10 +1,10 @@
 /*
  * Lets the user view and edit sidebar options held in one GeneralOptions object, which is read
  * when the window is built and written back only when it closes. The Loaded handler copies those
- * options into the checkboxes and size combo, fills the tile list from the delta tile store and
+ * options into the checkboxes and size combo, fills the tile list from the store of all tiles and
  * picks a preview picture. The Closed handler reads the controls back, saves the options and adds
  * or removes a per-user Run registry value to match autostart. Dropping a file on the tile tab
- * validates it, appends it to the delta store and refreshes the list. Controls and handlers are
+ * validates it, appends it to that store and refreshes the list. Controls and handlers are
  * attached by the two Connect methods while the markup loads, so the control fields are usable
  * only after InitializeComponent.
  */
@@ -244,13 +244,13 @@ namespace Applications.Sidebar
         }
 
         /// <summary>
-        /// Replaces the list with a fresh read of the delta store, so repeated calls never
+        /// Replaces the list with a fresh read of the store of all tiles, so repeated calls never
         /// duplicate entries.
         /// </summary>
         private void refreshInfoArray()
         {
             this._infoArray.Clear();
-            TileInfo[] infoFromReg = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.delta);
+            TileInfo[] infoFromReg = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.AllTiles);
             foreach (TileInfo info in infoFromReg)
             {
                 this._infoArray.Add(info);
@@ -284,7 +284,7 @@ namespace Applications.Sidebar
                     // shown to the user. Other exception types are not caught here.
                     if (TileInfoOps.checkValidTile(path))
                     {
-                        TileInfoOps.appendTileInfoToReg(TileInfoOps.getTileInfoFromPath(path), TileInfoOps.TileInfoLocation.delta);
+                        TileInfoOps.appendTileInfoToReg(TileInfoOps.getTileInfoFromPath(path), TileInfoOps.TileInfoLocation.AllTiles);
                         MessageBox.Show("The tile was installed successfully", "Tile installed", MessageBoxButton.OK);
                         this.refreshInfoArray();
                         // Selects the last entry in the refreshed list and then binds the list box
@@ -372,11 +372,11 @@ namespace Applications.Sidebar
             // Nothing changes unless the user answers Yes.
             if (MessageBox.Show("The Sidebar will uninstall all tiles except the Clock, and then close. Are you sure you wish to continue?", "Confirm restoring database", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                // Closes the main window first, then rebuilds both the delta and gamma stores,
+                // Closes the main window first, then rebuilds both the AllTiles and LoadTiles stores,
                 // then ends the application.
                 Application.Current.MainWindow.Close();
-                TileInfoOps.rebuildTileInfoDbReg(TileInfoOps.TileInfoLocation.delta);
-                TileInfoOps.rebuildTileInfoDbReg(TileInfoOps.TileInfoLocation.gamma);
+                TileInfoOps.rebuildTileInfoDbReg(TileInfoOps.TileInfoLocation.AllTiles);
+                TileInfoOps.rebuildTileInfoDbReg(TileInfoOps.TileInfoLocation.LoadTiles);
                 Application.Current.Shutdown();
             }
         }
