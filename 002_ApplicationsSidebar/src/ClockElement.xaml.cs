@@ -37,6 +37,7 @@ namespace Applications.Sidebar {
         }
 
         //the type of formatting for TimeString and MonthString
+        public enum timemonthoptions { Dated = 0, SplitMeridiem = 1, MonthDay = 2 }
         private int _tmstyle;
         /// <summary>
         /// This is a plain field, not a dependency property, so a new value shows only at the next

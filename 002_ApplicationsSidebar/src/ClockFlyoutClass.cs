@@ -34,7 +34,7 @@ namespace Applications.Sidebar
             Width = 510;
 
             clock.LayoutTransform = new ScaleTransform(3.25, 3.25);
-            clock.TimeMonthStyle = ClockElement.timemonthoptions.Dated;
+            clock.TimeMonthStyle = (int)ClockElement.timemonthoptions.Dated;
 
             Binding tb = new Binding();
             tb.Source = clock;

@@ -2,7 +2,8 @@
  * Stand-in for the WPF message box, built as PresentationFramework so that the logic under test,
  * which shows a message box on an error path, runs under Mono (which has no WPF). The tests find
  * it through MONO_PATH; on Windows the real WPF assembly is loaded instead. It shows
- * nothing and answers None, as a message box that nobody clicks.
+ * nothing and answers None, as a message box that nobody clicks. FrameworkElement and Window
+ * are bare types that the tile types name.
  */
 namespace System.Windows
 {
@@ -33,5 +34,17 @@ namespace System.Windows
         {
             return MessageBoxResult.None;
         }
+    }
+}
+
+namespace System.Windows
+{
+    // Named in Tile's members, so that checkValidTile can load the tile types; never made here.
+    public class FrameworkElement
+    {
+    }
+
+    public class Window
+    {
     }
 }
