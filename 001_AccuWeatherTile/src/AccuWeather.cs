@@ -3,8 +3,6 @@ using System.Xml;
 using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
-using Microsoft.Windows.Sidebar.Settings;
-using Microsoft.Windows.Controls;
 
 namespace AccuWeatherTile
 {

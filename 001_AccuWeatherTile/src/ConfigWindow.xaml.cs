@@ -39,7 +39,7 @@ namespace AccuWeatherTile
 
         void aniTimer_Tick(object sender, EventArgs e)
         {
-            ProgressPic.Source = new BitmapImage(new Uri(string.Format("Resources/Progress/{0}.png", animFrame),UriKind.Relative));
+            ProgressPic.Source = new BitmapImage(new Uri(string.Format("/AccuWeatherTile;component/Resources/Progress/{0}.png", animFrame),UriKind.Relative));
             animFrame++;
             if (animFrame > 18)
             {
@@ -207,6 +207,10 @@ namespace AccuWeatherTile
             Settings.StoreSetting(Tile.Guid, "IsMetric", MetricMsrButton.IsChecked);
             Settings.StoreSetting(Tile.Guid, "IsLarge", LargeLayoutBtn.IsChecked);
             Settings.StoreSetting(Tile.Guid, "ForecastCache", null);
+            if (TranslateCheck.IsChecked == true)
+                AccuWeather.UpdateLocalCity();
+            else
+                AccuWeather.ResetLocalCityName();
         }
 
         //Set the information based on the present state of the widget
@@ -224,6 +228,7 @@ namespace AccuWeatherTile
                 MetricMsrButton.IsChecked = isMetric.Value;
             if (isLarge.HasValue)
                 LargeLayoutBtn.IsChecked = isLarge.Value;
+            TranslateCheck.IsChecked = Settings.GetSetting(Tile.Guid, "LocalName") != null;
 
             Title = International.Translate("Config", "WindowTitle");
             ZipLabel.Content = International.Translate("Config", "Zip");

@@ -2,8 +2,8 @@
  * Stand-in for the WPF message box, built as PresentationFramework so that the logic under test,
  * which shows a message box on an error path, runs under Mono (which has no WPF). The tests find
  * it through MONO_PATH; on Windows the real WPF assembly is loaded instead. It shows
- * nothing and answers None, as a message box that nobody clicks. FrameworkElement and Window
- * are bare types that the tile types name.
+ * nothing and answers None, as a message box that nobody clicks. FrameworkElement, Window
+ * and UserControl are bare types that the tile types name.
  */
 namespace System.Windows
 {
@@ -45,6 +45,14 @@ namespace System.Windows
     }
 
     public class Window
+    {
+    }
+}
+
+namespace System.Windows.Controls
+{
+    // The base of the tile controls that tile classes hold in fields; never made here.
+    public class UserControl
     {
     }
 }

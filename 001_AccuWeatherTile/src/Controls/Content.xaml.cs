@@ -7,8 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Net.NetworkInformation;
-using Microsoft.Windows.Sidebar.Settings;
-using Microsoft.Windows.Controls;
 
 namespace AccuWeatherTile.Controls
 {

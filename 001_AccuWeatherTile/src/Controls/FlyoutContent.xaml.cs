@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.Windows.Media.Imaging;
 using System.Globalization;
 using System.Xml;
-using Microsoft.Windows.Sidebar.Settings;
-using Microsoft.Windows.Controls;
 
 namespace AccuWeatherTile.Controls
 {
