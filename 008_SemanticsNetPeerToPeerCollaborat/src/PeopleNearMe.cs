@@ -36,6 +36,7 @@ namespace Semantics.Net.PeerToPeer.Collaboration
             set
             {
                 Properties.Settings.Default.AutomaticallySharePresenceStatusWithTrustedContacts = value;
+                Properties.Settings.Default.Save();
             }
         }
 

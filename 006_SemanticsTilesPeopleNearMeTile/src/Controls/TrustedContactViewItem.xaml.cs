@@ -7,6 +7,7 @@ using System.Net.PeerToPeer;
 using System.Net.PeerToPeer.Collaboration;
 using System.Net.Mail;
 using Microsoft.Communications.Contacts;
+using ContactManager = Microsoft.Communications.Contacts.ContactManager;
 using System.IO;
 using System.Xml.XPath;
 using System.Diagnostics;
