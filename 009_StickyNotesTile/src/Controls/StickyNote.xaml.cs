@@ -45,7 +45,6 @@ namespace StickyNotesTile.Controls
 
         public void LoadNote(Note note)
         {
-            this.note = note;
             note.IsAttached = false;
 
             Title = note.CreationTime.ToString();
@@ -56,6 +55,8 @@ namespace StickyNotesTile.Controls
             Height = note.Bounds.Height;
             Topmost = note.Topmost;
             SetBackground(note.Background);
+            // Set last: the changes above update the note being shown, which would lose its bounds.
+            this.note = note;
         }
 
         private void AddEventHandlers()
@@ -91,6 +92,7 @@ namespace StickyNotesTile.Controls
             if (result == true)
             {
                 SetBackground(dialog.SelectedColor);
+                Tile.SaveNotes();
             }
         }
 
@@ -160,13 +162,13 @@ namespace StickyNotesTile.Controls
 
         private void OnMenuTypeClick(object sender, RoutedEventArgs e)
         {
-            MenuModeimage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("..\\Resources\\kb_hover.png", UriKind.Relative));
+            MenuModeimage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("/StickyNotesTile;component/Resources/kb_hover.png", UriKind.Relative));
             Panel.SetZIndex(Body, 1);
         }
 
         private void OnMenuInkClick(object sender, RoutedEventArgs e)
         {
-            MenuModeimage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("..\\Resources\\penkbtoggle_hover.png", UriKind.Relative));
+            MenuModeimage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("/StickyNotesTile;component/Resources/penkbtoggle_hover.png", UriKind.Relative));
             Panel.SetZIndex(Body, 0);
         }
         #endregion

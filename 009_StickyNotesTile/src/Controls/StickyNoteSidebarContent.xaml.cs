@@ -218,6 +218,7 @@ namespace StickyNotesTile.Controls
             {
                 note.Background = dialog.SelectedColor;
                 Note.Background = new SolidColorBrush(note.Background);
+                Tile.SaveNotes();
             }
         }
 
