@@ -22,11 +22,6 @@ namespace StickyNotesTile.UI
             InitializeComponent();
             this.screenshot = screenshot;
             Screenshot.Source = screenshot;
-            Loaded += delegate
-            {
-                Screenshot.Width = Surface.ActualWidth;
-                Screenshot.Height = Surface.ActualHeight;
-            };
         }
 
         private void OnKeyDown(object sender, KeyEventArgs e)

@@ -19,14 +19,15 @@ namespace StickyNotesTile.UI
 
         private static NoteList notes = LoadNotes();
         private static StickyNoteSidebarContent content;
-        // Shows a note on the sidebar; unset until the host creates the tile.
+        // Shows a note on the sidebar; unset until the host creates the tile. A delegate, so that
+        // AttachNote runs where the controls cannot load (the tests under Mono).
         private static Action<Note> showOnSidebar;
 
         public Tile()
         {
             content = new StickyNoteSidebarContent();
             showOnSidebar = content.LoadNote;
-            foreach (Note note in notes.ToArray())
+            foreach (Note note in notes)
                 if (!note.IsAttached)
                     new StickyNote(note).Show();
         }
