@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Win32;
 using NUnit.Framework;
 
@@ -77,6 +78,23 @@ namespace Applications.Sidebar.Tests
             Assert.AreEqual(new[] { false, true }, Array.ConvertAll(all, t => t.HasError));
             TileInfo[] loaded = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.LoadTiles);
             CollectionAssert.AreEqual(new[] { "Clock" }, Array.ConvertAll(loaded, t => t.Name));
+        }
+
+        [Test]
+        public void PositionInfoIsSavedForTheTilesOnTheSidebar()
+        {
+            TileInfoOps.saveTileInfoToReg(new[] { Info("Clock"), Info("Rss") }, TileInfoOps.TileInfoLocation.LoadTiles);
+
+            // The sidebar keys its tiles by the infos it loaded, not by those read back here.
+            TileInfoOps.savePositionInfo(new Dictionary<TileInfo, SidebarTilePositionInfo>
+            {
+                { Info("Clock"), new SidebarTilePositionInfo { scaleX = 1, scaleY = 1, position = 0 } },
+                { Info("Rss"), new SidebarTilePositionInfo { scaleX = 0.5, scaleY = 0.5, position = 1 } }
+            });
+
+            TileInfo[] stored = TileInfoOps.getTileInfoFromReg(TileInfoOps.TileInfoLocation.LoadTiles);
+            Assert.AreEqual(new[] { 0, 1 }, Array.ConvertAll(stored, t => t.PositionInfo.position));
+            Assert.AreEqual(0.5, stored[1].PositionInfo.scaleY);
         }
     }
 

@@ -78,6 +78,8 @@ namespace Applications.Sidebar
                     }
                     catch (NullReferenceException nre)
                     {
+                        MessageBox.Show("A Tile has encountered an error whilst loading. It will be removed from your profile. More details are available from the Sidebar Configuration screen", "Error loading tile", MessageBoxButton.OK, MessageBoxImage.Error);
+                        TileInfoOps.flagTileAsError(info, true);
                     }
                 }
                 panel.ArrangeSidebarTiles();
@@ -120,8 +122,8 @@ namespace Applications.Sidebar
         Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             string searchResult = searchForAssembly(args.Name);
-            if (searchResult == "")
-                throw new Exception();
+            if (string.IsNullOrEmpty(searchResult))
+                return null;
             else
                 return Assembly.LoadFile(searchResult);
         }
@@ -310,8 +312,9 @@ namespace Applications.Sidebar
                     flyout.ShowFlyout();
                     tileContent.OnFlyoutOpened();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    SidebarCrashLogger.WriteCrashLogTile(ex, tileInformation);
                 }
             }
         }
@@ -364,9 +367,14 @@ namespace Applications.Sidebar
             Content = addBGToFlyout(tile.tileContent.FlyoutContent, this, src);
             if (Dwm.IsEnabled())
             {
-                System.Drawing.Region region = new System.Drawing.Region();
-                region.MakeInfinite();
-                Dwm.SetBlurBehindClientArea(src.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurregion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, region.GetHrgn(System.Drawing.Graphics.FromHwnd(src.Handle)), false);
+                using (System.Drawing.Region region = new System.Drawing.Region())
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(src.Handle))
+                {
+                    region.MakeInfinite();
+                    IntPtr hRgn = region.GetHrgn(graphics);
+                    Dwm.SetBlurBehindClientArea(src.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurregion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, hRgn, false);
+                    region.ReleaseHrgn(hRgn);
+                }
             }
             if (!AltTab)
             {

@@ -18,34 +18,44 @@ namespace Applications.Sidebar
                 string logDirectory = applicationDirectory + "\\" + "CrashLogs";
                 string logFileName = tile.Name + " - v" + tile.Version.ToString() + ".log";
 
-                if (!Directory.Exists(logDirectory))
-                {
-                    Directory.CreateDirectory(logDirectory);
-                }
-
-                if (!File.Exists(logDirectory + "\\" + logFileName))
-                {
-                    File.Create(logDirectory + "\\" + logFileName).Close();
-                }
                 StreamWriter logWriter;
                 try
                 {
+                    if (!Directory.Exists(logDirectory))
+                    {
+                        Directory.CreateDirectory(logDirectory);
+                    }
+
+                    if (!File.Exists(logDirectory + "\\" + logFileName))
+                    {
+                        File.Create(logDirectory + "\\" + logFileName).Close();
+                    }
                     logWriter = new StreamWriter(logDirectory + "\\" + logFileName, true);
                 }
                 catch(IOException)
                 {
                     return false;
                 }
-                logWriter.WriteLine("=====================================");
-                string logDateInfo = DateTime.Now.ToString() + " : ";
-                logWriter.WriteLine(logDateInfo + "Tile encountered an error");
-                writeException(logWriter, e);
-                logWriter.WriteLine("== InnerException ==");
-                writeException(logWriter, e.InnerException);
-                logWriter.WriteLine("== Stack Trace ==");
-                logWriter.WriteLine(e.StackTrace);
-                logWriter.Flush();
-                logWriter.Close();
+                catch(UnauthorizedAccessException)
+                {
+                    return false;
+                }
+                try
+                {
+                    logWriter.WriteLine("=====================================");
+                    string logDateInfo = DateTime.Now.ToString() + " : ";
+                    logWriter.WriteLine(logDateInfo + "Tile encountered an error");
+                    writeException(logWriter, e);
+                    logWriter.WriteLine("== InnerException ==");
+                    writeException(logWriter, e.InnerException);
+                    logWriter.WriteLine("== Stack Trace ==");
+                    logWriter.WriteLine(e.StackTrace);
+                    logWriter.Flush();
+                }
+                finally
+                {
+                    logWriter.Close();
+                }
                 return true;
             }
             return false;
@@ -61,34 +71,44 @@ namespace Applications.Sidebar
                 string logDirectory = applicationDirectory + "\\" + "CrashLogs";
                 string logFileName = e.Source + ".log";
 
-                if(!Directory.Exists(logDirectory))
-                {
-                    Directory.CreateDirectory(logDirectory);
-                }
-
-                if(!File.Exists(logDirectory + "\\" + logFileName))
-                {
-                    File.Create(logDirectory + "\\" + logFileName).Close();
-                }
                 StreamWriter logWriter;
                 try
                 {
+                    if(!Directory.Exists(logDirectory))
+                    {
+                        Directory.CreateDirectory(logDirectory);
+                    }
+
+                    if(!File.Exists(logDirectory + "\\" + logFileName))
+                    {
+                        File.Create(logDirectory + "\\" + logFileName).Close();
+                    }
                     logWriter = new StreamWriter(logDirectory + "\\" + logFileName, true);
                 }
                 catch(IOException)
                 {
                     return false;
                 }
-                logWriter.WriteLine("=====================================");
-                string logDateInfo = DateTime.Now.ToString() + " : ";
-                logWriter.WriteLine(logDateInfo + "Tile encountered an error");
-                writeException(logWriter, e);
-                logWriter.WriteLine("== InnerException ==");
-                writeException(logWriter, e.InnerException);
-                logWriter.WriteLine("== Stack Trace ==");
-                logWriter.WriteLine(e.StackTrace);
-                logWriter.Flush();
-                logWriter.Close();
+                catch(UnauthorizedAccessException)
+                {
+                    return false;
+                }
+                try
+                {
+                    logWriter.WriteLine("=====================================");
+                    string logDateInfo = DateTime.Now.ToString() + " : ";
+                    logWriter.WriteLine(logDateInfo + "Tile encountered an error");
+                    writeException(logWriter, e);
+                    logWriter.WriteLine("== InnerException ==");
+                    writeException(logWriter, e.InnerException);
+                    logWriter.WriteLine("== Stack Trace ==");
+                    logWriter.WriteLine(e.StackTrace);
+                    logWriter.Flush();
+                }
+                finally
+                {
+                    logWriter.Close();
+                }
                 return true;
             }
             return false;
@@ -102,7 +122,7 @@ namespace Applications.Sidebar
                 writer.WriteLine(logDateInfo + "Source: " + e.Source);
                 writer.WriteLine(logDateInfo + "Message: " + e.Message);
                 writer.WriteLine(logDateInfo + "Error is of type: " + e.GetType().ToString());
-                writer.WriteLine(logDateInfo + "TargetSite: " + e.TargetSite.ToString());
+                writer.WriteLine(logDateInfo + "TargetSite: " + e.TargetSite);
             }
         }
     }

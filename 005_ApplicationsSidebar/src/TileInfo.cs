@@ -132,9 +132,15 @@ namespace Applications.Sidebar
             return true;
         }
 
+        //Equal as by ==, so that a TileInfo read back from the registry finds its stored twin.
+        public override bool Equals(object obj)
+        {
+            return this == (obj as TileInfo);
+        }
+
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Name + "|" + Path + "|" + Version).GetHashCode();
         }
 
         #endregion

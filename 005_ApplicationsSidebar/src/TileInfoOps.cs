@@ -160,6 +160,8 @@ namespace Applications.Sidebar
                 }
                 catch (Exception)
                 { return rebuildTileInfoDbReg(location); }
+                finally
+                { localReg.Close(); }
             }
             else
             {
@@ -197,6 +199,7 @@ namespace Applications.Sidebar
             if (regKeyName != "")
                 localReg.SetValue(regKeyName, memStream.ToArray());
 
+            localReg.Close();
             memStream.Close();
         }
 

@@ -243,7 +243,7 @@ namespace Applications.Sidebar
         //Event invokes
         private void SidebarPanel_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (e.OriginalSource.GetType() == typeof(ISidebarPanel))
+            if (e.OriginalSource is ISidebarPanel)
             {
                 if (e.ChangedButton == MouseButton.Right)
                 {
