@@ -201,9 +201,9 @@ namespace Applications.Sidebar
             source.AddHook(new HwndSourceHook(AppBarPos_WndProc));
             // Attach another hook
             source.AddHook(new HwndSourceHook(DWM_WndProc));
-            // Set the extended style to WS_EX_TOPMOST | WS_EX_TOOLWINDOW
-            // to get rid of any alt tabbing or taskswitching to this window
-            NativeMethods.SetWindowLong(wih.Handle, GetWindowLongMessage.GWL_EXSTYLE, 0x8 | 0x80);
+            // Add WS_EX_TOPMOST | WS_EX_TOOLWINDOW to the extended style (keeping the layered
+            // style that transparency needs) to get rid of any alt tabbing or taskswitching to this window
+            NativeMethods.SetWindowLong(wih.Handle, GetWindowLongMessage.GWL_EXSTYLE, NativeMethods.GetWindowLong(wih.Handle, GetWindowLongMessage.GWL_EXSTYLE) | 0x8 | 0x80);
             // Register this bar
             RegisterBar();
             setBlur();
@@ -248,10 +248,14 @@ namespace Applications.Sidebar
         {
             if (Dwm.IsEnabled())
             {
-                var reg = new System.Drawing.Region();
-                reg.MakeInfinite();
-                var graphics = System.Drawing.Graphics.FromHwnd(wih.Handle);
-                Dwm.SetBlurBehindClientArea(wih.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurregion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, reg.GetHrgn(graphics), true);
+                using (var reg = new System.Drawing.Region())
+                using (var graphics = System.Drawing.Graphics.FromHwnd(wih.Handle))
+                {
+                    reg.MakeInfinite();
+                    IntPtr hRgn = reg.GetHrgn(graphics);
+                    Dwm.SetBlurBehindClientArea(wih.Handle, Dwm.BlurBehindWindowFlags.DwmBbEnable | Dwm.BlurBehindWindowFlags.DwmBbBlurregion | Dwm.BlurBehindWindowFlags.DwmBbTransitiononmaximized, true, hRgn, true);
+                    reg.ReleaseHrgn(hRgn);
+                }
                 Dwm.SetWindowAttributes(wih.Handle, Dwm.DwmWindowAttribute.dwmFlip3DPolicy, Dwm.DwmFlip3dPolicy.DwmFlip3DWindowPolicyExcludeBelow);
             }
         }

@@ -25,7 +25,10 @@ namespace Applications.Sidebar
             width = 180.0;
             topmost = true;
             overlapsTB = false;
-            autostart = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Run").GetValue("sidebar.exe", null) != null;
+            using (RegistryKey run = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))
+            {
+                autostart = run.GetValue("sidebar.exe", null) != null;
+            }
             dropshadow = true;
             flyoutsOnAltTab = false;
             sizeoptions = SidebarSizeOptions.Large;

@@ -16,6 +16,7 @@ namespace Applications.Sidebar
             if (registryKey != null && registryKey.GetValue("GenOpts", null) != null)
             {
                 byte[] array = registryKey.GetValue("GenOpts") as byte[];
+                registryKey.Close();
                 memoryStream.Write(array, 0, array.Length);
                 memoryStream.Position = 0L;
                 GeneralOptions result;
@@ -38,10 +39,14 @@ namespace Applications.Sidebar
             GeneralOptions generalOptions = new GeneralOptions();
             new BinaryFormatter().Serialize(memoryStream, generalOptions);
             registryKey.SetValue("GenOpts", memoryStream.ToArray());
+            registryKey.Close();
             memoryStream.Close();
             if (!generalOptions.autostart)
             {
-                generalOptions.autostart = (Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Run").GetValue("sidebar.exe", null) != null);
+                using (RegistryKey run = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))
+                {
+                    generalOptions.autostart = (run.GetValue("sidebar.exe", null) != null);
+                }
             }
             return generalOptions;
         }
@@ -52,6 +57,7 @@ namespace Applications.Sidebar
             RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Sidebar");
             new BinaryFormatter().Serialize(memoryStream, genops);
             registryKey.SetValue("GenOpts", memoryStream.ToArray());
+            registryKey.Close();
             memoryStream.Close();
         }
 
