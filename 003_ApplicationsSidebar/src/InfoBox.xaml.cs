@@ -1,7 +1,7 @@
 /*
  * An informational counterpart of the warning box: a lookless control whose template shows a
  * summary, a main message and an optional bottom link. It registers dependency properties for
- * those values and gives each a CLR property stored in a private field. Setting IsShown moves
+ * those values and gives each a CLR property that reads and writes it. Setting IsShown moves
  * Opacity between 0 and 1 and leaves Visibility untouched.
  */
 using System;
@@ -29,67 +29,58 @@ namespace Applications.Sidebar
             "BottomLinkText", typeof(string), typeof(InfoBox));
 
         public static DependencyProperty BottomLinkUriProperty = DependencyProperty.Register(
-            "BottomLinkUri", typeof(string), typeof(InfoBox));
+            "BottomLinkUri", typeof(Uri), typeof(InfoBox));
 
         public static DependencyProperty BottomLinkVisibiltyProperty = DependencyProperty.Register(
             "BottomLinkVisibilty", typeof(Visibility), typeof(InfoBox), new PropertyMetadata(Visibility.Visible));
 
-        private string _summary;
-        private string _mainwarning;
-        private string _bottomLinkText;
-        private Uri _bottomLinkUri;
-        private bool _isVisible;
-        private Visibility _bottomLinkVisibilty;
-
-        /// <summary>
-        /// The getter and setter touch only the backing field, not the dependency property
-        /// registered above.
-        /// </summary>
         public Uri BottomLinkUri
         {
-            get { return _bottomLinkUri; }
-            set { _bottomLinkUri = value; }
+            get { return (Uri)GetValue(BottomLinkUriProperty); }
+            set { SetValue(BottomLinkUriProperty, value); }
         }
 
         public string BottomLinkText
         {
-            get { return _bottomLinkText; }
-            set { _bottomLinkText = value; }
+            get { return (string)GetValue(BottomLinkTextProperty); }
+            set { SetValue(BottomLinkTextProperty, value); }
         }
 
 
         public Visibility BottomLinkVisibilty
         { 
-            get { return _bottomLinkVisibilty; }
-            set { _bottomLinkVisibilty = value; }
+            get { return (Visibility)GetValue(BottomLinkVisibiltyProperty); }
+            set { SetValue(BottomLinkVisibiltyProperty, value); }
         }
 
         public string Summary
         {
-            get { return _summary; }
-            set { _summary = value; }
+            get { return (string)GetValue(SummaryProperty); }
+            set { SetValue(SummaryProperty, value); }
         }
 
         public string MainWarning
         {
-            get { return _mainwarning; }
-            set { _mainwarning = value; }
+            get { return (string)GetValue(MainWarningProperty); }
+            set { SetValue(MainWarningProperty, value); }
         }
 
-        public static DependencyProperty IsShownProperty = DependencyProperty.Register("IsShown", typeof(bool), typeof(InfoBox), new PropertyMetadata(false));
+        public static DependencyProperty IsShownProperty = DependencyProperty.Register("IsShown", typeof(bool), typeof(InfoBox), new PropertyMetadata(false, IsShownChanged));
 
         public bool IsShown
         {
-            get { return _isVisible; }
+            get { return (bool)GetValue(IsShownProperty); }
+            set { SetValue(IsShownProperty, value); }
+        }
+
+        // Runs however IsShown is set: through the property, markup, a style or a binding.
+        private static void IsShownChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
             // Because only Opacity changes, a hidden box still occupies its layout space.
-            set
-            {
-                _isVisible = value;
-                if (!value)
-                    Opacity = 0.0;
-                else
-                    Opacity = 1;
-            }
+            if (!(bool)e.NewValue)
+                ((InfoBox)d).Opacity = 0.0;
+            else
+                ((InfoBox)d).Opacity = 1;
         }
     }
 }

@@ -1,8 +1,8 @@
 /*
  * A lookless WPF control that carries a warning's text and an optional bottom link for its
  * template to show. It registers dependency properties for summary, main text, link text, link
- * target and link visibility, and pairs each with a same-named CLR property kept in a private
- * field. IsShown switches the control's Opacity between fully transparent and fully opaque instead
+ * target and link visibility, and pairs each with a same-named CLR property that reads and writes
+ * it. IsShown switches the control's Opacity between fully transparent and fully opaque instead
  * of changing Visibility.
  */
 using System;
@@ -36,61 +36,53 @@ namespace Applications.Sidebar
         public static DependencyProperty BottomLinkVisibiltyProperty = DependencyProperty.Register(
             "BottomLinkVisibilty", typeof(Visibility), typeof(WarningBox), new PropertyMetadata(Visibility.Visible));
 
-        private string _summary;
-        private string _mainwarning;
-        private string _bottomLinkText;
-        private Uri _bottomLinkUri;
-        private bool _isVisible;
-        private Visibility _bottomLinkVisibilty;
-        /// <summary>
-        /// These wrappers read and write the private fields directly rather than calling GetValue
-        /// or SetValue on the registered properties.
-        /// </summary>
         public Uri BottomLinkUri
         {
-            get { return _bottomLinkUri; }
-            set { _bottomLinkUri = value; }
+            get { return (Uri)GetValue(BottomLinkUriProperty); }
+            set { SetValue(BottomLinkUriProperty, value); }
         }
 
         public string BottomLinkText
         {
-            get { return _bottomLinkText; }
-            set { _bottomLinkText = value; }
+            get { return (string)GetValue(BottomLinkTextProperty); }
+            set { SetValue(BottomLinkTextProperty, value); }
         }
 
         public Visibility BottomLinkVisibilty
         {
-            get { return _bottomLinkVisibilty; }
-            set { _bottomLinkVisibilty = value; }
+            get { return (Visibility)GetValue(BottomLinkVisibiltyProperty); }
+            set { SetValue(BottomLinkVisibiltyProperty, value); }
         }
 
         public string Summary
         {
-            get { return _summary; }
-            set { _summary = value; }
+            get { return (string)GetValue(SummaryProperty); }
+            set { SetValue(SummaryProperty, value); }
         }
 
         public string MainWarning
         {
-            get { return _mainwarning; }
-            set { _mainwarning = value; }
+            get { return (string)GetValue(MainWarningProperty); }
+            set { SetValue(MainWarningProperty, value); }
         }
 
-        public static DependencyProperty IsShownProperty = DependencyProperty.Register("IsShown", typeof(bool), typeof(WarningBox), new PropertyMetadata(false));
+        public static DependencyProperty IsShownProperty = DependencyProperty.Register("IsShown", typeof(bool), typeof(WarningBox), new PropertyMetadata(false, IsShownChanged));
 
         public bool IsShown
         {
-            get { return _isVisible; }
+            get { return (bool)GetValue(IsShownProperty); }
+            set { SetValue(IsShownProperty, value); }
+        }
+
+        // Runs however IsShown is set: through the property, markup, a style or a binding.
+        private static void IsShownChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
             // Opacity 0 hides the box while it keeps its place in layout, so surrounding content
             // doesn't shift when it is shown or hidden.
-            set 
-            {
-                _isVisible = value;
-                if (!value)
-                    Opacity = 0.0;
-                else
-                    Opacity = 1;
-            }
+            if (!(bool)e.NewValue)
+                ((WarningBox)d).Opacity = 0.0;
+            else
+                ((WarningBox)d).Opacity = 1;
         }
     }
 }

@@ -137,11 +137,10 @@ namespace Applications.Sidebar {
             set 
             {
                 // Locking detaches the mouse-move handler, so the left-edge grip stops resizing;
-                // unlocking attaches it again.
+                // unlocking attaches it again, once however often the sidebar is unlocked.
                 _isLocked = value;
-                if (_isLocked)
-                    RemoveHandler(Window.MouseMoveEvent, new MouseEventHandler(Window1_MouseMove));
-                else
+                RemoveHandler(Window.MouseMoveEvent, new MouseEventHandler(Window1_MouseMove));
+                if (!_isLocked)
                     AddHandler(Window.MouseMoveEvent, new MouseEventHandler(Window1_MouseMove));
             }
         }

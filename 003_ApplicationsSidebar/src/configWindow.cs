@@ -149,22 +149,22 @@ namespace Applications.Sidebar
             }
             // Options are saved before the registry is touched.
             SidebarOptions.saveOptions(this.opts);
-            // Walks HKEY_CURRENT_USER down to Software\Microsoft\Windows\CurrentVersion\Run,
-            // opening only the last key for writing.
-            RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree).OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Run", true);
-            if (this.opts.autostart)
+            // Opens HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Run for writing.
+            using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true))
             {
-                // The executing assembly's path is wrapped in quotes so a path with spaces is kept
-                // as one command rather than split at the first space.
-                key.SetValue("sidebar.exe", "\"" + System.Reflection.Assembly.GetExecutingAssembly().Location + "\"", RegistryValueKind.String);
+                if (this.opts.autostart)
+                {
+                    // The executing assembly's path is wrapped in quotes so a path with spaces is kept
+                    // as one command rather than split at the first space.
+                    key.SetValue("sidebar.exe", "\"" + System.Reflection.Assembly.GetExecutingAssembly().Location + "\"", RegistryValueKind.String);
+                }
+                else
+                {
+                    // Passing false makes the delete quiet when the value is already absent, so
+                    // turning autostart off twice does not throw.
+                    key.DeleteValue("sidebar.exe", false);
+                }
             }
-            else
-            {
-                // Passing false makes the delete quiet when the value is already absent, so
-                // turning autostart off twice does not throw.
-                key.DeleteValue("sidebar.exe", false);
-            }
-            key.Close();
         }
 
         /// <summary>
@@ -193,9 +193,9 @@ namespace Applications.Sidebar
                     {
                         this.TileErrorWarningBox.SetValue(WarningBox.MainWarningProperty, "This tile has previously crashed. You can send information about the crash to the developer by clicking below:");
                         this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkTextProperty, "Send information to developer");
-                        // The mail link is built by joining the address and subject into one
+                        // The mail link joins the address and the escaped subject into one
                         // mailto string.
-                        this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkUriProperty, new Uri("mailto://" + info.DeveloperContact.emailAddress + @"?subject=" + info.DeveloperContact.emailSubject));
+                        this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkUriProperty, new Uri("mailto:" + info.DeveloperContact.emailAddress + @"?subject=" + Uri.EscapeDataString(info.DeveloperContact.emailSubject ?? "")));
                     }
                     else if (info.DeveloperContact.contactMethod == PreferredDeveloperContact.Website)
                     {
