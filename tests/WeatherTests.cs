@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Xml;
 using AccuWeatherTile;
@@ -90,6 +92,38 @@ namespace Applications.Sidebar.Tests
             AccuWeather.ResetLocalCityName();
             Assert.IsNull(Settings.GetSetting(WeatherGuid, "LocalName"));
             Assert.AreEqual("Oslo", AccuWeather.LocalCityName);
+        }
+
+        // Answers each request to the translation page with Page, as the online service does.
+        private class TranslationService : WebRequest, IWebRequestCreate
+        {
+            public static string Page;
+
+            public WebRequest Create(Uri uri) { return new TranslationService(); }
+
+            public override WebResponse GetResponse() { return new Reply(); }
+
+            private class Reply : WebResponse
+            {
+                public override Stream GetResponseStream() { return new MemoryStream(Encoding.UTF8.GetBytes(Page)); }
+
+                public override void Close() { }
+            }
+        }
+
+        [Test, SetCulture("fr-FR")]
+        public void LocalCityNameIsTranslatedOnlineAndKeptWhenTheReplyHasNoTranslation()
+        {
+            WebRequest.RegisterPrefix("http://www.google.com/translate_t", new TranslationService());
+            LoadFeed(Feed);
+
+            TranslationService.Page = "<html><div id=result_box dir=\"ltr\">Óslo</div></html>";
+            AccuWeather.UpdateLocalCity();
+            Assert.AreEqual("Óslo", Settings.GetSetting(WeatherGuid, "LocalName"));
+
+            TranslationService.Page = "<html>Service unavailable</html>";
+            AccuWeather.UpdateLocalCity();
+            Assert.AreEqual("Oslo", Settings.GetSetting(WeatherGuid, "LocalName"));
         }
 
         [Test]

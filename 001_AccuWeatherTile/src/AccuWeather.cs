@@ -221,7 +221,7 @@ namespace AccuWeatherTile
         XmlNode localForecast = feed.DocumentElement["forecast"].SelectSingleNode( "aw:day[@number=" + day + "]", accuns );
         if (localForecast != null)
         {
-            DateTime time = DateTime.Parse( localForecast["sunrise"].InnerText );
+            DateTime time = DateTime.Parse( localForecast["sunrise"].InnerText, new CultureInfo( "en-US", true ) );
             DateTime date = GetDate( day );
 
             return new DateTime( date.Year, date.Month, date.Day, time.Hour, time.Minute, time.Second );
@@ -241,7 +241,7 @@ namespace AccuWeatherTile
         XmlNode localForecast = feed.DocumentElement["forecast"].SelectSingleNode( "aw:day[@number=" + day + "]", accuns );
         if (localForecast != null)
         {
-            DateTime time = DateTime.Parse( localForecast["sunset"].InnerText );
+            DateTime time = DateTime.Parse( localForecast["sunset"].InnerText, new CultureInfo( "en-US", true ) );
             DateTime date = GetDate( day );
 
             return new DateTime( date.Year, date.Month, date.Day, time.Hour, time.Minute, time.Second );

@@ -63,8 +63,9 @@ namespace AccuWeatherTile
                     searchResultsXml.Load(reader);
                 }
             }
-            catch (WebException)
+            catch (Exception)
             {
+                // A failed download or an unreadable reply: the search shows its error.
                 connected = false;
             }
             if (!aborted)
@@ -79,6 +80,9 @@ namespace AccuWeatherTile
 
         public void StartSearch()
         {
+            // One search at a time: the next starts once this one has shown its results.
+            if (ProgressPic.Visibility == Visibility.Visible)
+                return;
             SearchResultsBox.Visibility = Visibility.Collapsed;
             SearchErrorBox.Visibility = Visibility.Collapsed;
 
@@ -246,7 +250,7 @@ namespace AccuWeatherTile
 
         private void OnSearchBoxKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && !String.IsNullOrEmpty(SearchBox.Text))
                 StartSearch();
         }
 

@@ -71,14 +71,17 @@ namespace AccuWeatherTile
             {
                 request = 
                     WebRequest.Create(String.Format("http://www.google.com/translate_t?hl=en&ie=UTF8&text={0}&langpair=en|{1}", Uri.EscapeDataString(text ?? String.Empty), locale));
-                serverResponse = request.GetResponse();
-                reader = new StreamReader(serverResponse.GetResponseStream());
-                result = reader.ReadToEnd();
+                using (serverResponse = request.GetResponse())
+                using (reader = new StreamReader(serverResponse.GetResponseStream()))
+                    result = reader.ReadToEnd();
             }
             catch (WebException)
             {
                 throw;
             }
+            // A reply without the result box has no translation: the text stays as it is.
+            if (result.IndexOf("id=result_box") < 0)
+                return text;
             string temp = result.Substring(result.IndexOf(">", result.IndexOf("id=result_box"))+1);
             string result1 = temp.Remove(temp.IndexOf("</div>"));
             return result1;

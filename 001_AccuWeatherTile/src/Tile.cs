@@ -36,7 +36,11 @@ namespace AccuWeatherTile
         {
             _sidebarContent.SetLayout();
             if (cityCache != Settings.GetSetting(Tile.Guid, "Location") as string || metricCache != Settings.GetSetting(Tile.Guid, "IsMetric") as bool?)
+            {
+              cityCache = Settings.GetSetting(Tile.Guid, "Location") as string;
+              metricCache = Settings.GetSetting(Tile.Guid, "IsMetric") as bool?;
               _sidebarContent.Refresh();                      
+            }
         }
 
         public override FrameworkElement FlyoutContent

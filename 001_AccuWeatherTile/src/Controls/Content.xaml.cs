@@ -69,6 +69,10 @@ namespace AccuWeatherTile.Controls
         {
           doc = null;
         }
+        catch (XmlException)
+        {
+          doc = null;
+        }
       }
       else
         doc = null;
@@ -90,11 +94,15 @@ namespace AccuWeatherTile.Controls
 
       if ( doc != null )
       {
-        AccuWeather.feed = doc;
-        AccuWeather.accuns = new XmlNamespaceManager( doc.NameTable );
-        AccuWeather.accuns.AddNamespace( "aw", "http://www.accuweather.com" );
+        // The flyout reads the feed on the UI thread, so the feed is swapped there as a whole.
+        Dispatcher.Invoke( new Action( delegate
+        {
+          AccuWeather.feed = doc;
+          AccuWeather.accuns = new XmlNamespaceManager( doc.NameTable );
+          AccuWeather.accuns.AddNamespace( "aw", "http://www.accuweather.com" );
 
-        AccuWeather.LastCheck = DateTime.Now;
+          AccuWeather.LastCheck = DateTime.Now;
+        } ) );
       }
 
       Dispatcher.BeginInvoke( System.Windows.Threading.DispatcherPriority.Normal, new UpdateInfoDelegate( UpdateInfo ) );

@@ -76,54 +76,54 @@ namespace AccuWeatherTile.Controls
             DescriptionLabel.Text = International.Translate( "Flyout", "NotAvailable" );
             NowImage.ToolTip = International.Translate( "Flyout", "NAHint" );
           }
+        }
 
-          if ( success )
-          {
-            DayIcon.IconNumber = AccuWeather.GetIconCode( 1, false );
-            DayIcon.LowTemperature = AccuWeather.GetLowTemperature( 1, false );
-            DayIcon.HighTemperature = AccuWeather.GetHighTemperature( 1, false );
-            DayIcon.LongDescription = International.Translate( "Flyout", "Today" ) + "\n" +
-                                      AccuWeather.GetLongDescription( 1, false ) + "\n" + infoString;
-            DayIcon.Uri = AccuWeather.GetDetailedInfoLink( 1 );
+        if ( success )
+        {
+          DayIcon.IconNumber = AccuWeather.GetIconCode( 1, false );
+          DayIcon.LowTemperature = AccuWeather.GetLowTemperature( 1, false );
+          DayIcon.HighTemperature = AccuWeather.GetHighTemperature( 1, false );
+          DayIcon.LongDescription = International.Translate( "Flyout", "Today" ) + "\n" +
+                                    AccuWeather.GetLongDescription( 1, false ) + "\n" + infoString;
+          DayIcon.Uri = AccuWeather.GetDetailedInfoLink( 1 );
 
-            NightIcon.IconNumber = AccuWeather.GetIconCode( 1, true );
-            NightIcon.LowTemperature = AccuWeather.GetLowTemperature( 1, true );
-            NightIcon.HighTemperature = AccuWeather.GetHighTemperature( 1, true );
-            NightIcon.LongDescription = International.Translate( "Flyout", "Tonight" ) + "\n" +
-                                        AccuWeather.GetLongDescription( 1, true ) + "\n" + infoString;
-            NightIcon.Uri = AccuWeather.GetDetailedInfoLink( 1 );
+          NightIcon.IconNumber = AccuWeather.GetIconCode( 1, true );
+          NightIcon.LowTemperature = AccuWeather.GetLowTemperature( 1, true );
+          NightIcon.HighTemperature = AccuWeather.GetHighTemperature( 1, true );
+          NightIcon.LongDescription = International.Translate( "Flyout", "Tonight" ) + "\n" +
+                                      AccuWeather.GetLongDescription( 1, true ) + "\n" + infoString;
+          NightIcon.Uri = AccuWeather.GetDetailedInfoLink( 1 );
 
-            Day1Icon.IconNumber = AccuWeather.GetIconCode( 2, false );
-            Day1Icon.LowTemperature = AccuWeather.GetLowTemperature( 2, false );
-            Day1Icon.HighTemperature = AccuWeather.GetHighTemperature( 2, false );
-            Day1Icon.LongDescription = International.Translate( "Flyout", "TomorrowDay" ) + "\n" +
-                                       AccuWeather.GetLongDescription( 2, false ) + "\n" + infoString;
-            Day1Icon.Uri = AccuWeather.GetDetailedInfoLink( 2 );
+          Day1Icon.IconNumber = AccuWeather.GetIconCode( 2, false );
+          Day1Icon.LowTemperature = AccuWeather.GetLowTemperature( 2, false );
+          Day1Icon.HighTemperature = AccuWeather.GetHighTemperature( 2, false );
+          Day1Icon.LongDescription = International.Translate( "Flyout", "TomorrowDay" ) + "\n" +
+                                     AccuWeather.GetLongDescription( 2, false ) + "\n" + infoString;
+          Day1Icon.Uri = AccuWeather.GetDetailedInfoLink( 2 );
 
-            Night1Icon.IconNumber = AccuWeather.GetIconCode( 2, true );
-            Night1Icon.LowTemperature = AccuWeather.GetLowTemperature( 2, true );
-            Night1Icon.HighTemperature = AccuWeather.GetHighTemperature( 2, true );
-            Night1Icon.LongDescription = International.Translate( "Flyout", "TomorrowNight" ) + "\n" +
-                                         AccuWeather.GetLongDescription( 2, true ) + "\n" + infoString;
-            Night1Icon.Uri = AccuWeather.GetDetailedInfoLink( 2 );
+          Night1Icon.IconNumber = AccuWeather.GetIconCode( 2, true );
+          Night1Icon.LowTemperature = AccuWeather.GetLowTemperature( 2, true );
+          Night1Icon.HighTemperature = AccuWeather.GetHighTemperature( 2, true );
+          Night1Icon.LongDescription = International.Translate( "Flyout", "TomorrowNight" ) + "\n" +
+                                       AccuWeather.GetLongDescription( 2, true ) + "\n" + infoString;
+          Night1Icon.Uri = AccuWeather.GetDetailedInfoLink( 2 );
 
-            Day2Icon.IconNumber = AccuWeather.GetIconCode( 3, false );
-            Day2Icon.LowTemperature = AccuWeather.GetLowTemperature( 3, false );
-            Day2Icon.HighTemperature = AccuWeather.GetHighTemperature( 3, false );
-            Day2Icon.LongDescription = AccuWeather.GetDate( 3 ).ToString( "dddd, " + DateTimeFormatInfo.CurrentInfo.ShortDatePattern ) + "\n" +
-                                       AccuWeather.GetLongDescription( 3, false ) + "\n" + infoString;
-            Day2Icon.Uri = AccuWeather.GetDetailedInfoLink( 3 );
+          Day2Icon.IconNumber = AccuWeather.GetIconCode( 3, false );
+          Day2Icon.LowTemperature = AccuWeather.GetLowTemperature( 3, false );
+          Day2Icon.HighTemperature = AccuWeather.GetHighTemperature( 3, false );
+          Day2Icon.LongDescription = AccuWeather.GetDate( 3 ).ToString( "dddd, " + DateTimeFormatInfo.CurrentInfo.ShortDatePattern ) + "\n" +
+                                     AccuWeather.GetLongDescription( 3, false ) + "\n" + infoString;
+          Day2Icon.Uri = AccuWeather.GetDetailedInfoLink( 3 );
 
-            Night2Icon.IconNumber = AccuWeather.GetIconCode( 3, true );
-            Night2Icon.LowTemperature = AccuWeather.GetLowTemperature( 3, true );
-            Night2Icon.HighTemperature = AccuWeather.GetHighTemperature( 3, true );
-            Night2Icon.LongDescription = AccuWeather.GetDate( 3 ).ToString( "dddd, " + DateTimeFormatInfo.CurrentInfo.ShortDatePattern ) + "\n" +
-                                         AccuWeather.GetLongDescription( 3, true ) + "\n" + infoString;
-            Night2Icon.Uri = AccuWeather.GetDetailedInfoLink( 3 );
+          Night2Icon.IconNumber = AccuWeather.GetIconCode( 3, true );
+          Night2Icon.LowTemperature = AccuWeather.GetLowTemperature( 3, true );
+          Night2Icon.HighTemperature = AccuWeather.GetHighTemperature( 3, true );
+          Night2Icon.LongDescription = AccuWeather.GetDate( 3 ).ToString( "dddd, " + DateTimeFormatInfo.CurrentInfo.ShortDatePattern ) + "\n" +
+                                       AccuWeather.GetLongDescription( 3, true ) + "\n" + infoString;
+          Night2Icon.Uri = AccuWeather.GetDetailedInfoLink( 3 );
 
-            ForecastPanel.Visibility = Visibility.Visible;
-            Height = 200;
-          }
+          ForecastPanel.Visibility = Visibility.Visible;
+          Height = 200;
         }
       }
       else
