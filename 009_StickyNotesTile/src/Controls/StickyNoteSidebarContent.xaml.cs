@@ -41,14 +41,16 @@ namespace StickyNotesTile.Controls
             var hwnd = windowInteropHelper.Handle;
             var presentationSource = HwndSource.FromHwnd(hwnd);
             presentationSource.CompositionTarget.BackgroundColor = System.Windows.Media.Color.FromArgb(0x00, 0x00, 0x00, 0x00);
-            var graphicsFactor = System.Drawing.Graphics.FromHwnd(hwnd);
-            Point tl = new Point(0, 0);
-            Point br = new Point(ctrl.ActualWidth, ctrl.ActualHeight);
-            Point screenbr = ctrl.PointToScreen(br);
-            Point screentl = ctrl.PointToScreen(tl);
-            Vector offset = screenbr - screentl;
-            return new Size((offset.X * (graphicsFactor.DpiX / 96)),
-                      (offset.Y * (graphicsFactor.DpiY / 96)));
+            using (var graphicsFactor = System.Drawing.Graphics.FromHwnd(hwnd))
+            {
+                Point tl = new Point(0, 0);
+                Point br = new Point(ctrl.ActualWidth, ctrl.ActualHeight);
+                Point screenbr = ctrl.PointToScreen(br);
+                Point screentl = ctrl.PointToScreen(tl);
+                Vector offset = screenbr - screentl;
+                return new Size((offset.X * (graphicsFactor.DpiX / 96)),
+                          (offset.Y * (graphicsFactor.DpiY / 96)));
+            }
         }
         private void OnRealSizeChanged(object sender, SizeChangedEventArgs e)
         {

@@ -40,8 +40,12 @@ namespace StickyNotesTile.Snipping
         public static BitmapSource CaptureFullScreen()
         {
             Int32Rect rect = new Int32Rect();
-            rect.Width = (int)SystemParameters.PrimaryScreenWidth;
-            rect.Height = (int)SystemParameters.PrimaryScreenHeight;
+            // The screen's size in pixels: its size in device-independent units at the screen's DPI.
+            using (System.Drawing.Graphics screen = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                rect.Width = (int)Math.Round(SystemParameters.PrimaryScreenWidth * screen.DpiX / 96);
+                rect.Height = (int)Math.Round(SystemParameters.PrimaryScreenHeight * screen.DpiY / 96);
+            }
             BitmapSource snip = Capture.CaptureArea(rect);
             return snip;
         }
