@@ -24,12 +24,24 @@ namespace Semantics.Tiles.PeopleNearMeTile
         /// <returns>The new Bitmap Source object</returns>
         static public System.Windows.Media.Imaging.BitmapSource loadBitmap(System.Drawing.Bitmap source)
         {
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                          source.GetHbitmap(),
-                          IntPtr.Zero,
-                          Int32Rect.Empty,
-                          BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = source.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                              hBitmap,
+                              IntPtr.Zero,
+                              Int32Rect.Empty,
+                              BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                //The bitmap source holds its own copy of the pixels.
+                DeleteObject(hBitmap);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         static public T loadResource<T>(String path)
         {
@@ -49,6 +61,8 @@ namespace Semantics.Tiles.PeopleNearMeTile
                 BitmapImage bmi = new BitmapImage();
                 bmi.BeginInit();
                 bmi.StreamSource = sr.Stream;
+                //Decodes now, before the stream is closed below.
+                bmi.CacheOption = BitmapCacheOption.OnLoad;
                 bmi.EndInit();
                 if (typeof(T) == typeof(ImageSource))
                 {
