@@ -24,9 +24,10 @@ namespace Rss_Tile
             key = new Guid("A7C99E3C-0B0E-4a49-B698-153A020301CF");
             _feed = (XmlDataProvider)this.FindResource("FFeed");
             Object o = Settings.GetSetting(key, "StoreURL");
-            if (o != null && o.GetType() == typeof(string))
+            Uri source;
+            if (o != null && o.GetType() == typeof(string) && Uri.TryCreate(o.ToString(), UriKind.Absolute, out source))
             {
-                _feed.Source = new Uri(o.ToString());
+                _feed.Source = source;
             }
             createTimer();
         }

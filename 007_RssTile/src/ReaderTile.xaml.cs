@@ -72,7 +72,10 @@ namespace Rss_Tile
         {
             get
             {
-                return new Uri(Settings.GetSetting(key, "StoreURL").ToString());
+                //No feed for a stored text that is not a URL.
+                Uri feedUrl;
+                Uri.TryCreate(Settings.GetSetting(key, "StoreURL").ToString(), UriKind.Absolute, out feedUrl);
+                return feedUrl;
             }
             set
             {
