@@ -127,12 +127,20 @@ namespace Applications.Sidebar {
 
             setupTimers();
             this.Loaded += new RoutedEventHandler(ClockElement_Loaded);
+            this.Unloaded += new RoutedEventHandler(ClockElement_Unloaded);
         }
 
         void ClockElement_Loaded(object sender, RoutedEventArgs e) {
+            // Ticks again when the element is shown again after it was removed.
+            timer.Start();
             // Fills the strings as soon as the element is shown; otherwise they keep their
             // registration defaults until the next minute boundary.
             setDependecyProperties();
+        }
+
+        void ClockElement_Unloaded(object sender, RoutedEventArgs e) {
+            // A removed element stops ticking, so the dispatcher no longer holds it.
+            timer.Stop();
         }
 
         private void setupTimers() {

@@ -23,6 +23,7 @@ namespace Applications.Sidebar
         private ClockElement clock = new ClockElement();
         private RowDefinition image = new RowDefinition();
         private TextBlock textTime = new TextBlock();
+        private DateTime calendarDay = DateTime.Today;
 
         public FlyoutClass()
         {
@@ -75,7 +76,12 @@ namespace Applications.Sidebar
 
         void dayChange_Tick(object sender, EventArgs e)
         {
-            setupCalendar(ref calendar);
+            //Only a new day rebuilds the calendar, so the month being looked at stays.
+            if (calendarDay != DateTime.Today)
+            {
+                calendarDay = DateTime.Today;
+                setupCalendar(ref calendar);
+            }
         }
 
         //Calendar Methods:
@@ -246,7 +252,7 @@ namespace Applications.Sidebar
                         t.VerticalAlignment = VerticalAlignment.Center;
                         t.FontSize = 12;
 
-                        if (dt.Day == DateTime.Now.Day && DateTime.Now.Month == focusmonth && focusmonth == dt.Month)
+                        if (dt.Day == DateTime.Now.Day && DateTime.Now.Month == focusmonth && focusmonth == dt.Month && dt.Year == DateTime.Now.Year)
                         {
                             t.FontWeight = FontWeights.SemiBold;
                             Border b = new Border()
