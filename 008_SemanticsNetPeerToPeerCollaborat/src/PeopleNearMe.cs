@@ -134,6 +134,8 @@ namespace Semantics.Net.PeerToPeer.Collaboration
 
         public void Dispose()
         {
+            myTimer.Stop();
+            myTimer.Tick -= new EventHandler(myTimer_Tick);
         }
     }
 }
