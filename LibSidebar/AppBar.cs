@@ -63,7 +63,7 @@ namespace Applications.Sidebar
             {
                 ABSetPos();
             }
-            if (e.NewSize.Width != 180.0 && e.NewSize.Width != 150.0 && e.NewSize.Width != 130.0)
+            if (e.NewSize.Width != (int)SidebarSize.Large && e.NewSize.Width != (int)SidebarSize.Medium && e.NewSize.Width != (int)SidebarSize.Small)
             {
                 SidebarOptions.setSizeOption(SidebarSizeOptions.Manual);
             }

@@ -22,7 +22,7 @@ namespace Applications.Sidebar
             edge = Edge.Right;
             monitor = 1;
             unlocked = false;
-            width = 180.0;
+            width = (int)SidebarSize.Large;
             topmost = true;
             overlapsTB = false;
             using (RegistryKey run = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))

@@ -162,7 +162,7 @@ namespace Applications.Sidebar
 
             this.Background = new LinearGradientBrush(Color.FromArgb(0x40, 0xff, 0xff, 0xff), Color.FromArgb(0x85, 0xFF, 0xFF, 0xFF), new Point(1, 0.5), new Point(0, 0.5));
             this.BorderThickness = new Thickness(0, 1.25, 0, 1.25);
-            this.BorderBrush = new SolidColorBrush(Color.FromArgb((byte)(100 + 0x01), (byte)0, (byte)0, (byte)0));
+            this.BorderBrush = new SolidColorBrush(Color.FromArgb(101, 0, 0, 0));
         }
 
         private void Splitter_DragCompleted(object sender, DragCompletedEventArgs e)
@@ -378,8 +378,8 @@ namespace Applications.Sidebar
             }
             if (!AltTab)
             {
-                int styles = GetWindowLong(src.Handle, -20);
-                SetWindowLong(src.Handle, -20, styles | 0x80);
+                int styles = GetWindowLong(src.Handle, (int)GetWindowLongMessage.GWL_EXSTYLE);
+                SetWindowLong(src.Handle, (int)GetWindowLongMessage.GWL_EXSTYLE, styles | 0x80);
             }
         }
 
@@ -387,33 +387,33 @@ namespace Applications.Sidebar
         {
             Border mainBorder = new Border() { BorderBrush = Brushes.Black, BorderThickness = new Thickness(1) };
             Border innerBorder = new Border() { BorderBrush = new SolidColorBrush(Color.FromArgb(0xAA, 0xC8, 0xC8, 0xC8)), BorderThickness = new Thickness(1) };
-            Grid MyStackPanel = new Grid();
-            MyStackPanel.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
-            MyStackPanel.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
-            MyStackPanel.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
-            MyStackPanel.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
-            MyStackPanel.Background = new SolidColorBrush(Color.FromArgb(0xAA, 0, 0, 0));
+            Grid flyoutGrid = new Grid();
+            flyoutGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
+            flyoutGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+            flyoutGrid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+            flyoutGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
+            flyoutGrid.Background = new SolidColorBrush(Color.FromArgb(0xAA, 0, 0, 0));
             Pin pin = new Pin(source, flyout);
             pin.HorizontalAlignment = HorizontalAlignment.Right;
             pin.Margin = new Thickness(0, 3, 5, 3);
-            MyStackPanel.Children.Add(pin);
+            flyoutGrid.Children.Add(pin);
             Grid.SetColumn(pin, 1);
             Grid.SetRow(pin, 0);
             Grid.SetRowSpan(pin, 1);
             Grid.SetColumnSpan(pin, 1);
             Grid glare = makeGlare();
-            MyStackPanel.Children.Add(glare);
+            flyoutGrid.Children.Add(glare);
             Grid.SetColumn(glare, 0);
             Grid.SetRow(glare, 0);
             Grid.SetRowSpan(glare, 2);
             Grid.SetColumnSpan(glare, 1);
-            MyStackPanel.Children.Add(frameworkElement);
+            flyoutGrid.Children.Add(frameworkElement);
             Grid.SetColumn(frameworkElement, 0);
             Grid.SetRow(frameworkElement, 1);
             Grid.SetRowSpan(frameworkElement, 1);
             Grid.SetColumnSpan(frameworkElement, 2);
             mainBorder.Child = innerBorder;
-            innerBorder.Child = MyStackPanel;
+            innerBorder.Child = flyoutGrid;
             return mainBorder;
         }
 
@@ -569,7 +569,7 @@ namespace Applications.Sidebar
                     else
                     {
                         Point p = PointToScreen(new Point(0, 0));
-                        SetWindowPos(((HwndSource)PresentationSource.FromVisual(Application.Current.MainWindow)).Handle, -1, (int)p.X - (int)(flyout as Window).Width, (int)p.Y, 0, 0, 0x0001 | 0x0002);
+                        SetWindowPos(((HwndSource)PresentationSource.FromVisual(Application.Current.MainWindow)).Handle, -1, (int)p.X - (int)flyout.Width, (int)p.Y, 0, 0, 0x0001 | 0x0002);
                         flyout.Close();
                     }
                     e.Handled = true;

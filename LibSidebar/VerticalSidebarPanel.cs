@@ -17,7 +17,7 @@ namespace Applications.Sidebar
         internal int spacerIdx;
         private bool _FlyoutAltTab;
 
-        private SidebarPanelCallback c; //for callback events
+        private SidebarPanelCallback _callback; //for callback events
 
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
@@ -227,17 +227,17 @@ namespace Applications.Sidebar
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                this.c += value;
+                this._callback += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                this.c -= value;
+                this._callback -= value;
             }
         }
         public void OnCallback(SidebarPanelCallbackArgs e)
         {
-            c.Invoke(e);
+            _callback.Invoke(e);
         }
 
         //Event invokes
