@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Applications.Sidebar;
 
 namespace Applications.Sidebar {
     /// <summary>
@@ -63,7 +62,7 @@ namespace Applications.Sidebar {
         {
             // X is measured from the window's left edge, so only points within 5 pixels of it act
             // as the resize grip; anywhere else the arrow cursor is restored.
-            if (e.GetPosition(this).X <= 5) // 5 pixel gripping point
+            if (e.GetPosition(this).X <= GripWidth) // 5 pixel gripping point
             {
                 this.Cursor = Cursors.SizeWE;
                 if (e.LeftButton == MouseButtonState.Pressed)
@@ -170,19 +169,19 @@ namespace Applications.Sidebar {
                 {
                     case SidebarSizeOptions.Large:
                         {
-                            this.Width = 180;
+                            this.Width = (int)SidebarSize.Large;
                             break;
                         }
 
                     case SidebarSizeOptions.Medium:
                         {
-                            this.Width = 150;
+                            this.Width = (int)SidebarSize.Medium;
                             break;
                         }
 
                     case SidebarSizeOptions.Small:
                         {
-                            this.Width = 130;
+                            this.Width = (int)SidebarSize.Small;
                             break;
                         }
 
@@ -338,9 +337,9 @@ namespace Applications.Sidebar {
             // IsCheckable is never set, so the mark doesn't toggle by itself; the new lock state
             // comes from the old mark, which is then flipped: a checked (locked) item unlocks and
             // clears its mark.
-            MenuItem sident = sender as MenuItem;
-            this._sidebar.IsLocked = !sident.IsChecked;
-            sident.IsChecked = !sident.IsChecked;
+            MenuItem item = sender as MenuItem;
+            this._sidebar.IsLocked = !item.IsChecked;
+            item.IsChecked = !item.IsChecked;
             e.Handled = true;
         }
 

@@ -81,11 +81,11 @@ namespace Applications.Sidebar
         /// </summary>
         private void configWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            this.topmostCBX.IsChecked = new bool?(this.opts.topmost);
-            this.autostartCBX.IsChecked = new bool?(this.opts.autostart);
-            this.overlapCBX.IsChecked = new bool?(this.opts.overlapsTB);
-            this.dropshadowCBX.IsChecked = new bool?(this.opts.dropshadow);
-            this.flyoutATabCBX.IsChecked = new bool?(this.opts.flyoutsOnAltTab);
+            this.topmostCBX.IsChecked = this.opts.topmost;
+            this.autostartCBX.IsChecked = this.opts.autostart;
+            this.overlapCBX.IsChecked = this.opts.overlapsTB;
+            this.dropshadowCBX.IsChecked = this.opts.dropshadow;
+            this.flyoutATabCBX.IsChecked = this.opts.flyoutsOnAltTab;
             // Small, Medium and Large map to combo indexes 0, 1 and 2; Manual leaves the combo
             // selection as the markup set it and disables the combo instead.
             switch (this.opts.sizeoptions)
@@ -103,7 +103,7 @@ namespace Applications.Sidebar
                     break;
 
                 case SidebarSizeOptions.Manual:
-                    this.manualsizeCBX.IsChecked = new bool?(true);
+                    this.manualsizeCBX.IsChecked = true;
                     this.sizeCOMBO.IsEnabled = false;
                     break;
             }
@@ -185,9 +185,8 @@ namespace Applications.Sidebar
                     {
                         this.TileErrorWarningBox.SetValue(WarningBox.MainWarningProperty, "This tile has previously crashed. The developer has not given any contact information. You can view the crash log below:");
                         this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkTextProperty, "View the crash log");
-                        string str = Directory.GetParent(System.Reflection.Assembly.GetEntryAssembly().Location).FullName;
-                        string str2 = str + @"\CrashLogs";
-                        this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkUriProperty, new Uri(str2 + @"\"));
+                        string logDirectory = Directory.GetParent(System.Reflection.Assembly.GetEntryAssembly().Location).FullName + @"\CrashLogs";
+                        this.TileErrorWarningBox.SetValue(WarningBox.BottomLinkUriProperty, new Uri(logDirectory + @"\"));
                     }
                     else if (info.DeveloperContact.contactMethod == PreferredDeveloperContact.Email)
                     {
@@ -260,7 +259,7 @@ namespace Applications.Sidebar
         /// <summary>
         /// Offers a link effect only for file drops; other data is left unhandled.
         /// </summary>
-        private void ipTB_DragEnter(object sender, System.Windows.DragEventArgs e)
+        private void tileTabItem_DragEnter(object sender, System.Windows.DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
@@ -272,7 +271,7 @@ namespace Applications.Sidebar
         /// <summary>
         /// Only the first dropped path is used; any further files in the same drop are ignored.
         /// </summary>
-        private void ipTB_Drop(object sender, System.Windows.DragEventArgs e)
+        private void tileTabItem_Drop(object sender, System.Windows.DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
@@ -436,8 +435,8 @@ namespace Applications.Sidebar
                     this.tileTabItem = (TabItem)target;
                     // Drag-enter and drop are taken on the whole tile tab, so a file can be
                     // dropped anywhere on it.
-                    this.tileTabItem.DragEnter += new DragEventHandler(this.ipTB_DragEnter);
-                    this.tileTabItem.Drop += new DragEventHandler(this.ipTB_Drop);
+                    this.tileTabItem.DragEnter += new DragEventHandler(this.tileTabItem_DragEnter);
+                    this.tileTabItem.Drop += new DragEventHandler(this.tileTabItem_Drop);
                     return;
 
                 case 8:
@@ -478,11 +477,11 @@ namespace Applications.Sidebar
                     this.sizeCOMBO = (ComboBox)target;
                     return;
 
-                case 0x10:
+                case 16:
                     this.previewImg = (System.Windows.Controls.Image)target;
                     return;
 
-                case 0x11:
+                case 17:
                     this.rebuildDBTN = (Button)target;
                     this.rebuildDBTN.Click += new RoutedEventHandler(this.rebuild_Click);
                     return;
