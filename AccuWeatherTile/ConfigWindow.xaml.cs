@@ -33,7 +33,7 @@ namespace AccuWeatherTile
         public ConfigWindow()
         {
             InitializeComponent();
-            aniTimer.Interval = TimeSpan.FromSeconds((double)1 / 24);
+            aniTimer.Interval = TimeSpan.FromSeconds(1.0 / 24);
             aniTimer.Tick += new EventHandler(aniTimer_Tick);
         }
 

@@ -82,9 +82,8 @@ namespace AccuWeatherTile
             // A reply without the result box has no translation: the text stays as it is.
             if (result.IndexOf("id=result_box") < 0)
                 return text;
-            string temp = result.Substring(result.IndexOf(">", result.IndexOf("id=result_box"))+1);
-            string result1 = temp.Remove(temp.IndexOf("</div>"));
-            return result1;
+            string resultBox = result.Substring(result.IndexOf(">", result.IndexOf("id=result_box"))+1);
+            return resultBox.Remove(resultBox.IndexOf("</div>"));
         }
 
 

@@ -9,7 +9,7 @@ namespace AccuWeatherTile
     public class Tile : BaseTile
     {       
         internal static Guid Guid = new Guid("{4FFF4939-2BE8-42d4-8ED3-B7AB2E871326}");
-        internal static bool locilize = false;
+        internal static bool localize = false;
         private SidebarContent _sidebarContent;
 	    private FlyoutContent _flyoutContent;
         private string cityCache;
