@@ -103,7 +103,7 @@ namespace Semantics.Tiles.PeopleNearMeTile
          
          private void labelActionStatus_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
          {
-             if (!pnm.IsSignedIn && !pnm.IsSignedIn)
+             if (!pnm.IsSignedIn)
              {
                  try
                  {

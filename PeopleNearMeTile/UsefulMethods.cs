@@ -48,8 +48,7 @@ namespace Semantics.Tiles.PeopleNearMeTile
             //this is a little kludgy, but I couldn't find an easier way
             //to do this in the time alloted
 
-            T a;
-            a = default(T);
+            T a = default(T);
 
             StreamResourceInfo sr = System.Windows.Application.GetResourceStream(new Uri(path, UriKind.Relative));
             if (sr.ContentType == "application/xaml+xml")

@@ -184,10 +184,7 @@ namespace Semantics.Tiles.PeopleNearMeTile.Controls
             // wab.exe /Contact "contactPath"
             if (File.Exists(this._filePath))
             {
-                string arguments = "/Contact \"";
-                string argument2 = "\"";
-                string URL = arguments + _filePath + argument2;
-                Process.Start("wab.exe", URL);
+                Process.Start("wab.exe", "/Contact \"" + _filePath + "\"");
             }
             else
             {
