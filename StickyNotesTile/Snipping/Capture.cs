@@ -16,22 +16,22 @@ namespace StickyNotesTile.Snipping
             IntPtr hdcMem = Win32.CreateCompatibleDC(handle);
 
             Win32.BITMAPINFO info = new Win32.BITMAPINFO { biSize = 40, biWidth = rect.Width, biHeight = -rect.Height, biPlanes = 1, biBitCount = 32, biCompression = (int)Win32.BitmapCompressionMode.BI_RGB };
-            IntPtr hBitmap = IntPtr.Zero;
+            IntPtr bits = IntPtr.Zero;
 
-            IntPtr hBitmap2 = Win32.CreateDIBSection(handle, ref info, Win32.BMIColorFormat.DIB_RGB_COLORS, ref hBitmap, IntPtr.Zero, 0);
-            IntPtr hOld = Win32.SelectObject(hdcMem, hBitmap2);
+            IntPtr hBitmap = Win32.CreateDIBSection(handle, ref info, Win32.BMIColorFormat.DIB_RGB_COLORS, ref bits, IntPtr.Zero, 0);
+            IntPtr hOld = Win32.SelectObject(hdcMem, hBitmap);
             // bitblt over       
             Win32.BitBlt(hdcMem, 0, 0, rect.Width, rect.Height, handle, rect.X, rect.Y, Win32.RasterOp.CAPTUREBLT | Win32.RasterOp.SRCCOPY);
 
             Int32Rect inrect = new Int32Rect(0, 0, rect.Width, rect.Height);
-            System.Windows.Media.Imaging.FormatConvertedBitmap formatConv = new System.Windows.Media.Imaging.FormatConvertedBitmap(Imaging.CreateBitmapSourceFromHBitmap(hBitmap2, IntPtr.Zero,
+            System.Windows.Media.Imaging.FormatConvertedBitmap formatConv = new System.Windows.Media.Imaging.FormatConvertedBitmap(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero,
                     inrect,
                     BitmapSizeOptions.FromEmptyOptions()), System.Windows.Media.PixelFormats.Rgb24, null, 1.0);
 
             // clean up 
             Win32.ReleaseDC(IntPtr.Zero, handle);
             Win32.SelectObject(hdcMem, hOld);
-            Win32.DeleteObject(hBitmap2);
+            Win32.DeleteObject(hBitmap);
             Win32.DeleteDC(hdcMem);
 
             return formatConv;
@@ -46,8 +46,7 @@ namespace StickyNotesTile.Snipping
                 rect.Width = (int)Math.Round(SystemParameters.PrimaryScreenWidth * screen.DpiX / 96);
                 rect.Height = (int)Math.Round(SystemParameters.PrimaryScreenHeight * screen.DpiY / 96);
             }
-            BitmapSource snip = Capture.CaptureArea(rect);
-            return snip;
+            return CaptureArea(rect);
         }
         public static void Save(BitmapSource snip, string fileName)
         {
